@@ -64,9 +64,9 @@ namespace GzipInspector
                         
                     }
                 }
-                catch (IOException e)
+                catch (ICSharpCode.SharpZipLib.SharpZipBaseException e)
                 {
-                    // Corrupt or still-chunked gzip data surfaces as an IOException and is shown
+                    // Corrupt or still-chunked gzip data surfaces as a SharpZipBaseException and is shown
                     // in the tab instead of a dialog.
                     myControl.Text = "<Error decompressing data: " + e.Message + "\r\nYou might want to use the Transformer to remove chunked encoding, if applicable.>";
                 }
