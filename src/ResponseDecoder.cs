@@ -40,15 +40,16 @@ namespace GzipInspector
                 try
                 {
                     m_entityBody = value;
+                    myControl.Text = "";
                     // With no headers set, the body is assumed to be gzip; a header without
                     // Content-Encoding makes the lookup below fail unless it returns a non-null
                     // value.
                     string contentEncoding = (m_headers!=null) ? m_headers["Content-Encoding"] : "gzip";
                     if (m_entityBody == null) { myControl.Text = "<No request body available>"; return; }
 
-                    // The match is exact and case-sensitive, so "GZIP" or "gzip, x" counts as
-                    // unknown and leaves the previous text in the tab.
-                    if (contentEncoding.Equals("gzip"))
+                    // The match ignores case; a list such as "gzip, x" counts as unknown and
+                    // leaves the tab empty.
+                    if (contentEncoding.Equals("gzip", StringComparison.OrdinalIgnoreCase))
                     {
                         byte[] data = unzip(m_entityBody);
 
@@ -73,7 +74,7 @@ namespace GzipInspector
                 catch (Exception e)
                 {
                     // Any other failure, such as a null encoding, pops a dialog and leaves the tab
-                    // text unchanged.
+                    // empty.
                     MessageBox.Show(e.ToString() + "\n" + e.StackTrace);
                 }
             }

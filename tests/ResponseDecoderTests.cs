@@ -78,12 +78,12 @@ public class ResponseDecoderTests
     }
 
     [Fact]
-    public void OtherEncodingOpensADialogAndKeepsThePreviousText()
+    public void OtherEncodingOpensADialogAndEmptiesTheTab()
     {
         m_decoder.body = Gzip("before");
-        SetEncoding("GZIP");
+        SetEncoding("deflate");
         Assert.Equal(1, CloseDialogs(() => m_decoder.body = Gzip("after")));
-        Assert.Equal("before", TabText);
+        Assert.Equal("", TabText);
     }
 
     [Fact]
